@@ -4,7 +4,7 @@ namespace EmailSprucer.Core.Deployment;
 public static class RuntimeMirror
 {
     private const string PackageName = "Velbelor.EmailSprucer";
-    private const string RenamedPublisherId = "PUBLISHER_ID";
+    private const string RenamedPublisherId = "PUBLISHERID";
     private const string ProductName = "EmailSprucer";
 
     /// <summary>The app's user model id within a package family.</summary>
