@@ -11,8 +11,7 @@ public class SetupFeedTests
     {
         SetupSource source = SetupFeed.Resolve(null, $"[ZoneTransfer]\r\nZoneId=3\r\nHostUrl={Feed}windows-test/setup.exe?x=1\r\n");
 
-        Assert.Equal(new SetupSource(SetupFeed.AppInstallerUri(InstallChannel.Test), InstallChannel.Test, SetupSourceKind.DownloadedFrom), source);
-        Assert.Equal(new Uri(Feed + "windows-test/EmailSprucer_win.appinstaller"), source.AppInstaller);
+        Assert.Equal(new SetupSource(new Uri(Feed + "windows-test/EmailSprucer_win.appinstaller"), InstallChannel.Test, SetupSourceKind.DownloadedFrom), source);
         Assert.Equal(new Uri(Feed + "windows/EmailSprucer_win.appinstaller"), SetupFeed.AppInstallerUri(InstallChannel.Unknown));
     }
 

@@ -36,8 +36,7 @@ public class SetupOutcomesTests
 
         string message = SetupOutcomes.Message(SetupOutcome.NeedsDotNet, "/tmp/logs", "  runtime 10 missing \n");
 
-        Assert.Contains("/tmp/logs", message);
-        Assert.EndsWith(" runtime 10 missing", message);
+        Assert.EndsWith("/tmp/logs. runtime 10 missing", message);
     }
 
     [Fact]
