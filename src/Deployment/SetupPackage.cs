@@ -93,8 +93,8 @@ public static class SetupFeed
     {
         // The trailing slash on the base path keeps a sibling such as "/email-sprucer-other/" from
         // passing the prefix check.
-        Uri base0 = new("https://downloads.email-sprucer.example/email-sprucer/");
-        return string.Equals(uri.Host, base0.Host, StringComparison.OrdinalIgnoreCase)
-            && uri.AbsolutePath.StartsWith(base0.AbsolutePath, StringComparison.OrdinalIgnoreCase);
+        Uri feedRoot = new("https://downloads.email-sprucer.example/email-sprucer/");
+        return string.Equals(uri.Host, feedRoot.Host, StringComparison.OrdinalIgnoreCase)
+            && uri.AbsolutePath.StartsWith(feedRoot.AbsolutePath, StringComparison.OrdinalIgnoreCase);
     }
 }
