@@ -41,7 +41,7 @@ public static class SetupFeed
         // Unknown; only a malformed value throws.
         if (!string.IsNullOrWhiteSpace(explicitUri))
         {
-            if (!Uri.TryCreate(explicitUri!.Trim(), UriKind.Absolute, out Uri? uri))
+            if (!Uri.TryCreate(explicitUri.Trim(), UriKind.Absolute, out Uri? uri))
             {
                 throw new ArgumentException($"--appinstaller needs an absolute URI, not '{explicitUri}'.", nameof(explicitUri));
             }
